@@ -233,8 +233,10 @@ namespace UnityEngine
             foreach (var child in go.transform.children.ToList()) Wake(child.gameObject);
         }
 
+        // OnDisable, and the object's coroutines stop; children after.
         static void Sleep(GameObject go)
         {
+            routines.Where(co => co.owner.gameObject == go).ToList().ForEach(co => co.done = true);
             foreach (var b in go.components.OfType<MonoBehaviour>().Where(b => b.live).ToList())
             {
                 b.live = false;
