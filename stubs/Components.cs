@@ -16,10 +16,7 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    public class SpriteMask : Behaviour
-    {
-        public Sprite sprite;
-    }
+    public class SpriteMask : Behaviour { }
 
     public class Canvas : Behaviour { }
 
@@ -154,7 +151,6 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, int> values = new Dictionary<string, int>();
         public static void SetInt(string key, int value) => values[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => values.GetValueOrDefault(key, defaultValue);
         public static void Save() { }
     }
 

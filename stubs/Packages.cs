@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 {
     public class Image : Behaviour
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 }
@@ -52,8 +51,6 @@ namespace UnityEngine.InputSystem.Utilities
     {
         readonly T[] array;
         public ReadOnlyArray(T[] array) { this.array = array; }
-        public int Count => array.Length;
-        public T this[int index] => array[index];
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)array).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => array.GetEnumerator();
     }
@@ -73,7 +70,6 @@ namespace UnityEngine.InputSystem
     public class AnyKeyControl
     {
         public bool wasPressedThisFrame => Keyboard.current.allKeys.Any(k => k.wasPressedThisFrame);
-        public bool isPressed => Keyboard.current.allKeys.Any(k => k.isPressed);
     }
 }
 

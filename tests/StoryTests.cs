@@ -17,6 +17,17 @@ public class StoryTests : GameTest
         }
     }
 
+    // The black scene's fallback lines, read through to the room.
+    static void PlayFallbackCutscene()
+    {
+        Load(Scenes.Black);
+        Engine.Run(0.4f);
+        Assert.Equal("Иван", Box.speakerDisplay.text);
+        Press(4);
+        Engine.Run(1.1f);
+        Assert.Equal(Scenes.Room, ActiveScene);
+    }
+
     [Fact]
     public void MainMenuStartFadesToTheIntro()
     {
@@ -85,12 +96,7 @@ public class StoryTests : GameTest
         Engine.Run(1.1f);
         Assert.Equal("Next", ActiveScene);
 
-        Load(Scenes.Black);
-        Engine.Run(0.4f);
-        Assert.Equal("Иван", Box.speakerDisplay.text);
-        Press(4);
-        Engine.Run(1.1f);
-        Assert.Equal(Scenes.Room, ActiveScene);
+        PlayFallbackCutscene();
         Assert.Equal(StoryPhase.FreeRoam, Story.currentPhase);
     }
 
@@ -193,12 +199,7 @@ public class StoryTests : GameTest
     {
         // An empty queued array plays the fallback lines but keeps the queued phase.
         Story.PrepareCutscene(new string[0], null, StoryPhase.TwistedRoam);
-        Load(Scenes.Black);
-        Engine.Run(0.4f);
-        Assert.Equal("Иван", Box.speakerDisplay.text);
-        Press(4);
-        Engine.Run(1.1f);
-        Assert.Equal(Scenes.Room, ActiveScene);
+        PlayFallbackCutscene();
         Assert.Equal(StoryPhase.TwistedRoam, Story.currentPhase);
 
         Load("Empty", () => Scenes.Add<AutoCutscenePlayer>("Player"));
