@@ -67,6 +67,8 @@ public class AutoCutscenePlayer : MonoBehaviour
             manager.ClearCutsceneData();
         }
 
+        // A fade still running would drop the request, so the load waits for it to finish.
+        yield return new WaitUntil(() => !ScreenFader.Instance.isFading);
         ScreenFader.Instance.FadeAndLoadScene(sceneToLoad);
     }
 

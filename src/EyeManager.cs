@@ -50,7 +50,13 @@ public class EyeManager : MonoBehaviour
     public void HandleEyeSpawning()
     {
         GlobalFunctionInvoker invoker = GlobalFunctionInvoker.Instance;
-        if (!invoker.enableDarkness || invoker.isScreamerPlaying)
+        // Eyes only live in the dark: switching it off clears the ones that are out.
+        if (!invoker.enableDarkness)
+        {
+            ClearAllEyes();
+            return;
+        }
+        if (invoker.isScreamerPlaying)
             return;
 
         GameObject player = GameObject.FindGameObjectWithTag("Player");
@@ -86,6 +92,8 @@ public class EyeManager : MonoBehaviour
         yield return new WaitForSeconds(screamerDuration);
 
         ClearAllEyes();
+        // A fade already running, such as a door's, would drop the request.
+        yield return new WaitUntil(() => !ScreenFader.Instance.isFading);
         ScreenFader.Instance.FadeAndLoadScene(deathSceneName);
 
         yield return new WaitUntil(() => SceneManager.GetActiveScene().name == deathSceneName);

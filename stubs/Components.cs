@@ -48,6 +48,8 @@ namespace UnityEngine
         public float volume = 1f;
         public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
+        // Set while the source's object is active; playOnAwake plays it as it becomes so.
+        internal bool live;
         // The last clip PlayOneShot played, for the tests.
         public AudioClip lastOneShot;
 

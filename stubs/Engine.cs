@@ -212,7 +212,8 @@ namespace UnityEngine
 
         // ---- lifecycle ----
 
-        // Awake the first time an object is active, then OnEnable for enabled components; children after.
+        // Awake the first time an object is active, then OnEnable for enabled components and playOnAwake
+        // for its sound; children after.
         internal static void Wake(GameObject go)
         {
             if (!go.activeInHierarchy || go.isPrefab) return;
@@ -230,6 +231,11 @@ namespace UnityEngine
                     Send(b, "OnEnable");
                 }
             }
+            foreach (var source in go.components.OfType<AudioSource>().Where(s => !s.live))
+            {
+                source.live = true;
+                if (source.enabled && source.playOnAwake && source.clip != null) source.Play();
+            }
             foreach (var child in go.transform.children.ToList()) Wake(child.gameObject);
         }
 
@@ -237,6 +243,7 @@ namespace UnityEngine
         static void Sleep(GameObject go)
         {
             routines.Where(co => co.owner.gameObject == go).ToList().ForEach(co => co.done = true);
+            foreach (var source in go.components.OfType<AudioSource>()) source.live = false;
             foreach (var b in go.components.OfType<MonoBehaviour>().Where(b => b.live).ToList())
             {
                 b.live = false;

@@ -106,6 +106,12 @@ public class DarknessTests : GameTest
         Engine.Tap(Key.R);
         Assert.Equal(0, Eyes);
         Assert.Equal(0, EyeManager.Instance.eyesSpawned);
+        Until(() => Eyes == 1, 10f);
+        Say(">ToggleDarkness");
+        Engine.Frame();
+        Assert.Equal(0, Eyes);
+        Assert.Equal(0, EyeManager.Instance.eyesSpawned);
+        Say(">ToggleDarkness", ">ToggleFlashlight");
 
         Until(() => Light.isScreamerPlaying, 20f);
         Assert.Equal(3, Eyes);

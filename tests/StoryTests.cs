@@ -17,13 +17,14 @@ public class StoryTests : GameTest
         }
     }
 
-    // The black scene's fallback lines, read through to the room.
+    // The black scene's fallback lines, E mashed through them, on to the room.
     static void PlayFallbackCutscene()
     {
         Load(Scenes.Black);
         Engine.Run(0.4f);
         Assert.Equal("Иван", Box.speakerDisplay.text);
-        Press(4);
+        for (int i = 0; i < 10; i++) Engine.Tap(Key.E);
+        Assert.False(Box.IsOpen());
         Engine.Run(1.1f);
         Assert.Equal(Scenes.Room, ActiveScene);
     }
@@ -96,6 +97,7 @@ public class StoryTests : GameTest
         Engine.Run(1.1f);
         Assert.Equal("Next", ActiveScene);
 
+        // Its fade-in is still running when the fallback lines close.
         PlayFallbackCutscene();
         Assert.Equal(StoryPhase.FreeRoam, Story.currentPhase);
     }
