@@ -38,10 +38,9 @@ public class AutoCutscenePlayer : MonoBehaviour
             ? manager.nextSceneAfterCutscene
             : fallbackNextSceneName;
 
-        // The phase is taken from the manager whenever its line array is non-null, even an empty
-        // one, while the lines fall back on empty as well. An empty array thus plays fallback
-        // lines but keeps the manager's phase.
-        StoryPhase phaseToSet = (manager != null && manager.nextCutsceneLines != null)
+        // The phase comes from the same source as the lines, so fallback lines set the fallback
+        // phase.
+        StoryPhase phaseToSet = (manager != null && manager.nextCutsceneLines != null && manager.nextCutsceneLines.Length > 0)
             ? manager.nextPhaseAfterCutscene
             : fallbackNextPhase;
 

@@ -22,9 +22,11 @@ public class DarknessManager : MonoBehaviour
 
     void Update()
     {
-        // Looked up every frame because the player object changes with each scene load. There must
-        // be a Player-tagged object, or this throws.
-        var player = GameObject.FindGameObjectWithTag("Player").transform;
+        // Looked up every frame because the player object changes with each scene load; scenes
+        // without a Player-tagged object are skipped.
+        var player = GameObject.FindGameObjectWithTag("Player")?.transform;
+        if (player == null)
+            return;
 
         // Enable / Disable the darkness object
         Transform darkness = player.transform.Find("Darkness");

@@ -315,7 +315,7 @@ public class InteractableObject : MonoBehaviour
         {
             pipePuzzleInstance.SetActive(true);
 
-            var manager = pipePuzzleInstance.GetComponent<PipePuzzleManager>();
+            var manager = pipePuzzleInstance.GetComponent<PipePuzzleManager2>();
             manager?.ResumePuzzle();
         }
         else

@@ -65,7 +65,7 @@ public class PipeSelector : MonoBehaviour
 
     void Update()
     {
-        Selector.Play();
+        Vector2Int previousPos = gridPos;
         
         // y grows downward on screen (UpdatePosition subtracts it), so up decreases y; both axes
         // clamp to the grid.
@@ -80,6 +80,10 @@ public class PipeSelector : MonoBehaviour
 
         if (Keyboard.current.dKey.wasPressedThisFrame || Keyboard.current.rightArrowKey.wasPressedThisFrame)
             gridPos.x = Mathf.Min(gridSizeX - 1, gridPos.x + 1);
+
+        // The selector sounds only when the cursor moves.
+        if (gridPos != previousPos)
+            Selector.Play();
 
         UpdatePosition();
 

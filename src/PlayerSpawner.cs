@@ -30,6 +30,10 @@ public class PlayerSpawner : MonoBehaviour
         }
 
         // Если spawnPoint не найден — создаём игрока на дефолтной позиции
-        Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
+        GameObject fallbackPlayer = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
+
+        CinemachineCamera fallbackCam = FindObjectOfType<CinemachineCamera>();
+        if (fallbackCam != null)
+            fallbackCam.Follow = fallbackPlayer.transform;
     }
 }

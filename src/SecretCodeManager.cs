@@ -13,9 +13,13 @@ public class SecretCodeManager : MonoBehaviour
 
     void Update()
     {
-        // Frames with no new key press skip both the scan and the refresh of keysPressedLastFrame.
+        // Frames with no new key press skip the scan; keys released in them leave
+        // keysPressedLastFrame, so pressing the same letter again counts.
         if (!Keyboard.current.anyKey.wasPressedThisFrame)
+        {
+            keysPressedLastFrame.RemoveWhere(keyCode => !Keyboard.current[keyCode].isPressed);
             return;
+        }
 
         if (isSolved)
             return;

@@ -81,7 +81,12 @@ public class PuzzleTests : GameTest
         var doors = PipeRoom(1);
         var puzzle = Object.FindObjectOfType<PipePuzzleManager>();
         Assert.True(puzzle != null && Locked);
-        Keys(Key.D, Key.S, Key.E, Key.E, Key.S, Key.E);
+        // The selector sounds on cursor moves only.
+        var selectorSound = puzzle.GetComponentInChildren<PipeSelector>().Selector;
+        Assert.False(selectorSound.isPlaying);
+        Keys(Key.D);
+        Assert.True(selectorSound.isPlaying);
+        Keys(Key.S, Key.E, Key.E, Key.S, Key.E);
         Assert.True(puzzle != null && Locked && !Invoker.pipesPuzzle1Solved);
         Assert.Equal(1, InteractionTracker.Instance.GetCount("valve"));
         Keys(Key.E);

@@ -199,10 +199,10 @@ public class StoryTests : GameTest
     [Fact]
     public void BlackCutsceneQueueEdges()
     {
-        // An empty queued array plays the fallback lines but keeps the queued phase.
+        // An empty queued array plays the fallback lines and sets the fallback phase.
         Story.PrepareCutscene(new string[0], null, StoryPhase.TwistedRoam);
         PlayFallbackCutscene();
-        Assert.Equal(StoryPhase.TwistedRoam, Story.currentPhase);
+        Assert.Equal(StoryPhase.FreeRoam, Story.currentPhase);
 
         Load("Empty", () => Scenes.Add<AutoCutscenePlayer>("Player"));
         Engine.Run(1.5f);
