@@ -80,41 +80,41 @@ public class GlobalFunctionInvoker : MonoBehaviour
 
     public void ChangeTriggersInCorridor2Fake()
     {
-        triggers triggers5 = FindObjectOfType<triggers>();
-        triggers5.fakeTrigger.SetActive(false);
-        triggers5.Corridor3Trigger.SetActive(true);
+        triggers corridorTriggers = FindObjectOfType<triggers>();
+        corridorTriggers.fakeTrigger.SetActive(false);
+        corridorTriggers.Corridor3Trigger.SetActive(true);
     }
 
     public void ChangeTriggersInCorridor2Real()
     {
-        triggers triggers5 = FindObjectOfType<triggers>();
-        triggers5.fakeTrigger.SetActive(true);
-        triggers5.Corridor3Trigger.SetActive(false);
+        triggers corridorTriggers = FindObjectOfType<triggers>();
+        corridorTriggers.fakeTrigger.SetActive(true);
+        corridorTriggers.Corridor3Trigger.SetActive(false);
     }
 
     public void TryToChangeToPeter()
     {
-        Objects objects5 = FindObjectOfType<Objects>();
+        Objects objects = FindObjectOfType<Objects>();
 
         // This is a 2% chance per call to show object2 instead of object1.
         if (UnityEngine.Random.value < 0.02f)
         {
-            objects5.object1.SetActive(false);
-            objects5.object2.SetActive(true);
+            objects.object1.SetActive(false);
+            objects.object2.SetActive(true);
         }
         else
         {
-            objects5.object1.SetActive(true);
-            objects5.object2.SetActive(false);
+            objects.object1.SetActive(true);
+            objects.object2.SetActive(false);
         }
     }
 
     public void OpenBossDoor()
     {
-        Objects objects5 = FindObjectOfType<Objects>();
+        Objects objects = FindObjectOfType<Objects>();
 
-        objects5.object1.SetActive(false);
-        objects5.object2.SetActive(true);
+        objects.object1.SetActive(false);
+        objects.object2.SetActive(true);
     }
 
     public void ToggleDarkness()
@@ -268,35 +268,35 @@ public class GlobalFunctionInvoker : MonoBehaviour
 
     public void TryToSwapDoors1()
     {
-        Objects objects5 = FindObjectOfType<Objects>();
+        Objects objects = FindObjectOfType<Objects>();
 
         // Solving the puzzle shows object2, and an unsolved puzzle restores object1, so the result
         // always follows the flag.
         if (pipesPuzzle1Solved)
         {
-            objects5.object1.SetActive(false);
-            objects5.object2.SetActive(true);
+            objects.object1.SetActive(false);
+            objects.object2.SetActive(true);
         }
         else
         {
-            objects5.object1.SetActive(true);
-            objects5.object2.SetActive(false);
+            objects.object1.SetActive(true);
+            objects.object2.SetActive(false);
         }
     }
 
     public void TryToSwapDoors2()
     {
-        Objects objects5 = FindObjectOfType<Objects>();
+        Objects objects = FindObjectOfType<Objects>();
 
         if (pipesPuzzle2Solved)
         {
-            objects5.object1.SetActive(false);
-            objects5.object2.SetActive(true);
+            objects.object1.SetActive(false);
+            objects.object2.SetActive(true);
         }
         else
         {
-            objects5.object1.SetActive(true);
-            objects5.object2.SetActive(false);
+            objects.object1.SetActive(true);
+            objects.object2.SetActive(false);
         }
     }
 

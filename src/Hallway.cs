@@ -37,8 +37,7 @@ public class Hallway : MonoBehaviour
 
             if (player == null)
                 player = GameObject.FindGameObjectWithTag("Player");
-            PlayerController side4 = player.GetComponent<PlayerController>();
-            side4.canMove = false;
+            player.GetComponent<PlayerController>().canMove = false;
 
             // The spawn ID must be set before the load so the next scene can place the player.
             SpawnManager.Instance.spawnPointID = spawnPointID;

@@ -377,8 +377,8 @@ public class TextboxManager : MonoBehaviour
     void FacePlayer(string direction)
     {
         if (player == null) return;
-        Animator ptraial = player.GetComponent<Animator>();
-        if (ptraial == null) return;
+        Animator animator = player.GetComponent<Animator>();
+        if (animator == null) return;
 
         Vector2 faceDirection = Vector2.zero;
         switch (direction.ToLower())
@@ -391,12 +391,12 @@ public class TextboxManager : MonoBehaviour
         }
 
         //Set animator parameters without Rigidbody2D
-        ptraial.SetFloat("Horizontal", faceDirection.x);
-        ptraial.SetFloat("Vertical", faceDirection.y);
-        ptraial.SetFloat("HorizontalIdle", faceDirection.x);
-        ptraial.SetFloat("VerticalIdle", faceDirection.y);
-        ptraial.SetFloat("Speed", 0f); // Ensure idle
-        ptraial.SetBool("isBlinking", false);
+        animator.SetFloat("Horizontal", faceDirection.x);
+        animator.SetFloat("Vertical", faceDirection.y);
+        animator.SetFloat("HorizontalIdle", faceDirection.x);
+        animator.SetFloat("VerticalIdle", faceDirection.y);
+        animator.SetFloat("Speed", 0f); // Ensure idle
+        animator.SetBool("isBlinking", false);
     }
 
     void HandleFaceCommand(string command)
