@@ -328,9 +328,7 @@ public class GlobalFunctionInvoker : MonoBehaviour
             yield break;
         }
 
-        // originalFollow is captured but never read. The camera is returned to the player instead,
-        // and only if one was found.
-        Transform originalFollow = vcam.Follow;
+        // The camera is returned to the player afterwards, if one was found.
         GameObject player = GameObject.FindGameObjectWithTag("Player");
 
         vcam.Follow = protohound.transform;

@@ -254,8 +254,7 @@ public class InteractableObject : MonoBehaviour
                 PipeSelector selector = pipePuzzleInstance.GetComponentInChildren<PipeSelector>();
                 if(selector != null)
                 {
-                    int gridWidth = (int)selector.gridSizeX;
-                    int gridHeight = (int)selector.gridSizeY;
+                    int gridHeight = selector.gridSizeY;
                     float cellSize = selector.cellSize;
 
                     // Example: 6 rows with cellSize 1.5 give a height of 9, so the origin sits 4.5
@@ -330,8 +329,7 @@ public class InteractableObject : MonoBehaviour
                 PipeSelector selector = pipePuzzleInstance.GetComponentInChildren<PipeSelector>();
                 if(selector != null)
                 {
-                    int gridWidth = (int)selector.gridSizeX;
-                    int gridHeight = (int)selector.gridSizeY;
+                    int gridHeight = selector.gridSizeY;
                     float cellSize = selector.cellSize;
 
                     float gridHeightWorld = gridHeight * cellSize;

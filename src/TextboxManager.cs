@@ -542,11 +542,7 @@ public class TextboxManager : MonoBehaviour
 
         if (choiceBranches.TryGetValue(choiceIndex, out List<string> branchLines))
         {
-            // Trim the current lines to the branch only
-            List<string> newLines = new List<string>();
-            newLines.AddRange(branchLines);
-
-            // Add the remaining lines after the choice, stopping when ">" is found
+            // Keep the remaining lines after the choice, skipping those that start with ">"
             List<string> trailingLines = new List<string>();
             for (int i = currentLineIndex + 1; i < lines.Length; i++)
             {
@@ -554,7 +550,6 @@ public class TextboxManager : MonoBehaviour
                     trailingLines.Add(lines[i]);
             }
 
-            lines = newLines.ToArray();
             // The reset is required because the rebuilt array starts with the branch.
             currentLineIndex = 0;
 
