@@ -112,12 +112,12 @@ public class PipeSelector : MonoBehaviour
     {
         // localPosition: the offsets are relative to the parent, while pipeMap uses world
         // positions.
-        Vector3 worldPos = new Vector3(
+        Vector3 localPos = new Vector3(
             gridOrigin.x + gridPos.x * cellSize,
             gridOrigin.y - gridPos.y * cellSize,
             0f
         );
-        transform.localPosition = worldPos;
+        transform.localPosition = localPos;
     }
 
     void CheckWin()

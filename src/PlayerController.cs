@@ -97,8 +97,8 @@ public class PlayerController : MonoBehaviour
         animator.SetFloat("Vertical", movementInput.y);
         animator.SetFloat("Speed", movementInput.sqrMagnitude);
 
-        // This block runs after the one above in the same tick, so a step is cast and taken twice
-        // per FixedUpdate and the speed is doubled.
+        // This block repeats the step above in the same tick. MovePosition only moves the body at
+        // the next physics step, so both calls aim at the same point and the speed stays moveSpeed.
         if (movementInput != Vector2.zero)
         {
             canBlink = false;

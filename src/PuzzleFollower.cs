@@ -12,7 +12,7 @@ public class PuzzleFollower : MonoBehaviour
         if (Camera.main == null)
             return;
 
-        Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 10f));
+        Vector3 cameraCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 10f));
 
         // Вычисляем половину высоты ВСЕЙ сетки, а не одной клетки
         float totalHeight = gridSizeY * cellSize;
@@ -20,7 +20,7 @@ public class PuzzleFollower : MonoBehaviour
 
         // Subtracting a negative offset lifts the grid by half its height, so a 5 by 0.25 grid
         // (1.25 tall) sits 0.625 units above the viewport centre, 10 units in front of the camera.
-        transform.position = topCenter - targetOffset;
+        transform.position = cameraCenter - targetOffset;
     }
 
 }
