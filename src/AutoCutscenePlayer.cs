@@ -30,7 +30,8 @@ public class AutoCutscenePlayer : MonoBehaviour
 
         // Get data from manager or fallback
         NarrativeStateManager manager = NarrativeStateManager.Instance;
-        string[] linesToPlay = (manager != null && manager.nextCutsceneLines != null && manager.nextCutsceneLines.Length > 0)
+        bool hasQueuedLines = manager != null && manager.nextCutsceneLines != null && manager.nextCutsceneLines.Length > 0;
+        string[] linesToPlay = hasQueuedLines
             ? manager.nextCutsceneLines
             : fallbackCutsceneLines;
 
@@ -40,7 +41,7 @@ public class AutoCutscenePlayer : MonoBehaviour
 
         // The phase comes from the same source as the lines, so fallback lines set the fallback
         // phase.
-        StoryPhase phaseToSet = (manager != null && manager.nextCutsceneLines != null && manager.nextCutsceneLines.Length > 0)
+        StoryPhase phaseToSet = hasQueuedLines
             ? manager.nextPhaseAfterCutscene
             : fallbackNextPhase;
 
